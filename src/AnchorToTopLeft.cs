@@ -7,10 +7,10 @@ public class AnchorToTopLeft : MonoBehaviour {
 	public static Bounds GetSurroundingRendererBoundsOfObject(GameObject go) {
 
 		Renderer[] renderers = go.GetComponentsInChildren<Renderer>();
-		// With no renderers the bounds are a zero-size box at the world origin, so Anchor then
-		// moves the object by the full camera offset.
+		// With no renderers the bounds are a zero-size box at the object's own position, so Anchor then
+		// puts the object itself at the top-left.
 		if(renderers.Length == 0) {
-			return new Bounds(Vector3.zero, Vector3.zero);
+			return new Bounds(go.transform.position, Vector3.zero);
 		}
 
 		Bounds allBounds = renderers[0].bounds;

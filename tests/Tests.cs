@@ -1,0 +1,222 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class Receiver : MonoBehaviour {
+	public List<GameObject> senders = new();
+	void Clicked(GameObject sender) { senders.Add(sender); }
+}
+
+public class Tests {
+	StringWriter log = new();
+	Baby baby;
+
+	public Tests() {
+		Engine.Reset();
+		Console.SetOut(log);
+		GameObject go = new GameObject("Baby");
+		go.AddComponent<Rigidbody>();
+		go.AddComponent<CapsuleCollider>();
+		baby = go.AddComponent<Baby>();
+		baby.babyAnimation = go.AddComponent<Animation>();
+		baby.babyAnimation["Jump"].length = 1.5f;
+		baby.forwardSpeed = baby.slideDuration = 1;
+		baby.horizontalSpeed = 2;
+		baby.jumpForce = 100;
+		baby.slidingForwardSpeedCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0));
+		baby.pickupAudioClip = new AudioClip { length = 1 };
+	}
+
+	bool Plays(string clip) => baby.babyAnimation.IsPlaying(clip);
+
+	void Steps(int count, params KeyCode[] held) {
+		for (int i = 0; i < count; i++) Engine.Step(0.25f, held);
+	}
+
+	void Trigger(GameObject other) {
+		baby.gameObject.SendMessage("OnTriggerEnter", other.AddComponent<Collider>(), SendMessageOptions.DontRequireReceiver);
+	}
+
+	[Fact]
+	public void RunAndSteer() {
+		Steps(2, KeyCode.RightArrow);
+		Assert.Equal(-0.5f, baby.rigidbody.velocity.x);
+		Assert.Equal(1f, baby.rigidbody.velocity.z);
+		Assert.Equal(4f, baby.babyAnimation["Run"].speed);
+	}
+
+	[Fact]
+	public void JumpOnceUntilGroundAgain() {
+		Steps(2, KeyCode.UpArrow);
+		Assert.True(Plays("Jump"));
+		float rising = baby.rigidbody.velocity.y;
+		Steps(1);
+		Steps(4, KeyCode.UpArrow);
+		Assert.True(Plays("Run"));
+		Assert.True(baby.rigidbody.velocity.y < rising - 10);
+		baby.gameObject.SendMessage("OnCollisionEnter", new Collision { gameObject = new GameObject("Ground") { tag = "Ground" } }, SendMessageOptions.DontRequireReceiver);
+		Steps(1);
+		Steps(2, KeyCode.UpArrow);
+		Assert.True(Plays("Jump"));
+	}
+
+	[Fact]
+	public void SlideFollowsCurveAndKey() {
+		CapsuleCollider capsule = (CapsuleCollider)baby.collider;
+		Steps(2, KeyCode.DownArrow);
+		Assert.True(Plays("Slide"));
+		Assert.Equal(0, capsule.direction);
+		Assert.Equal(-0.5f, capsule.center.y);
+		float speed = baby.rigidbody.velocity.x;
+		Steps(1, KeyCode.DownArrow);
+		Assert.Equal(speed - 0.75f * 0.25f, baby.rigidbody.velocity.x);
+		Steps(5, KeyCode.DownArrow);
+		Assert.True(Plays("Run"));
+		Assert.Equal(1, capsule.direction);
+		Assert.Equal(Vector3.zero, capsule.center);
+		Steps(1);
+		Steps(1, KeyCode.DownArrow);
+		Assert.True(Plays("Slide"));
+		Steps(1);
+		Assert.True(Plays("Run"));
+		Assert.Equal(Vector3.zero, capsule.center);
+	}
+
+	[Fact]
+	public void PickupIsCountedDestroyedAndHeard() {
+		GameObject pickup = new GameObject("Pickup") { tag = "Pickup" };
+		pickup.AddComponent<Pickup>().pickupType = PickupType.B;
+		Trigger(pickup);
+		Assert.Empty(pickup.GetComponentsInChildren<Pickup>());
+		AudioSource source = Sources()[0];
+		Assert.Same(baby.pickupAudioClip, source.clip);
+		Assert.True(source.isPlaying);
+		GameController.Instance.Finished();
+		Assert.Contains("A=0 B=1 C=0 D=0", log.ToString());
+	}
+
+	[Fact]
+	public void FinishLogsAndStops() {
+		Trigger(new GameObject("Finish") { tag = "Finish" });
+		Assert.Contains("Finished: A=0 B=0 C=0 D=0", log.ToString());
+		Steps(2, KeyCode.RightArrow);
+		Assert.Equal(Vector3.zero, baby.transform.position);
+	}
+
+	[Fact]
+	public void PickupSpins() {
+		Pickup pickup = new GameObject("Pickup").AddComponent<Pickup>();
+		pickup.rotationSpeed = 90;
+		Steps(2);
+		Assert.Equal(45f, pickup.transform.eulerAngles.y);
+	}
+
+	static AudioSource[] Sources() => AudioManager.Instance.gameObject.GetComponentsInChildren<AudioSource>();
+
+	[Fact]
+	public void AudioPoolGrowsOnlyWhenBusyAndSurvivesLoad() {
+		AudioManager manager = AudioManager.Instance;
+		GameObject second = new GameObject("Second");
+		second.AddComponent<AudioManager>();
+		Assert.Empty(second.GetComponentsInChildren<AudioManager>());
+		Assert.Same(manager, AudioManager.Instance);
+		AudioClip shortClip = new AudioClip { length = 0.5f }, longClip = new AudioClip { length = 10 };
+		AudioSource first = manager.Play(shortClip, 0.5f);
+		for (int i = 0; i < 4; i++) manager.Play(longClip);
+		Steps(2);
+		Assert.Same(first, manager.Play(shortClip, 0.5f));
+		Assert.Equal(5, Sources().Length);
+		AudioSource grown = manager.Play(longClip);
+		Steps(2);
+		Engine.LoadLevel(1);
+		Assert.Same(manager, AudioManager.Instance);
+		Assert.Equal(6, Sources().Length);
+		Assert.Null(first.clip);
+		Assert.Equal(1f, first.volume);
+		Assert.Same(longClip, grown.clip);
+	}
+
+	[Fact]
+	public void AnchorsToTopLeft() {
+		Camera cam = new GameObject("Camera").AddComponent<Camera>();
+		cam.transform.position = new Vector3(0, 0, -10);
+		GameObject hud = new GameObject("HUD"), child = new GameObject("Child"), bare = new GameObject("Bare");
+		child.transform.parent = hud.transform;
+		child.transform.position = new Vector3(-2, 1, 3);
+		hud.AddComponent<Renderer>().size = child.AddComponent<Renderer>().size = new Vector3(2, 2, 0);
+		foreach (GameObject go in new[] { hud, bare }) {
+			go.SetActive(false);
+			go.AddComponent<AnchorToTopLeft>().cam = cam;
+			go.SetActive(true);
+		}
+		Steps(2);
+		Assert.Equal(new Vector3(-2, 3, 0), hud.transform.position);
+		Assert.Equal(new Vector3(-5, 5, 0), bare.transform.position);
+	}
+
+	[Fact]
+	public void ButtonEventsReachTheirTrigger() {
+		GameObject go = new GameObject("Button");
+		Button button = go.AddComponent<Button>();
+		ButtonMessage relay = go.AddComponent<ButtonMessage>();
+		Receiver receiver = go.AddComponent<Receiver>();
+		relay.functionName = "Clicked";
+		Action[] events = { button.Enter, button.Hover, button.Exit, button.Down, button.Press, button.Up };
+		for (int i = 0; i < events.Length; i++) {
+			relay.trigger = (ButtonEvents)i;
+			foreach (Action buttonEvent in events) buttonEvent();
+			Assert.Equal(i + 1, receiver.senders.Count);
+		}
+		Assert.All(receiver.senders, sender => Assert.Same(go, sender));
+	}
+
+	[Fact]
+	public void RelayObeysTargetChildrenEnabledAndName() {
+		GameObject go = new GameObject("Button"), target = new GameObject("Target"), child = new GameObject("Child");
+		child.transform.parent = target.transform;
+		Receiver targetReceiver = target.AddComponent<Receiver>(), childReceiver = child.AddComponent<Receiver>();
+		Button button = go.AddComponent<Button>();
+		ButtonMessage relay = go.AddComponent<ButtonMessage>();
+		relay.target = target;
+		relay.functionName = "Clicked";
+		button.Up();
+		relay.includeChildren = true;
+		button.Up();
+		relay.enabled = false;
+		button.Up();
+		relay.enabled = true;
+		relay.functionName = "";
+		button.Up();
+		Assert.Equal(new[] { go, go }, targetReceiver.senders);
+		Assert.Equal(new[] { go }, childReceiver.senders);
+	}
+
+	[Fact]
+	public void InvertNormalsLeavesSharedMesh() {
+		Mesh shared = new Mesh();
+		shared.triangles = new[] { 0, 1, 2 };
+		shared.normals = new[] { Vector3.up };
+		GameObject filtered = new GameObject("Filtered"), skinned = new GameObject("Skinned");
+		MeshFilter filter = filtered.AddComponent<MeshFilter>();
+		SkinnedMeshRenderer renderer = skinned.AddComponent<SkinnedMeshRenderer>();
+		filter.sharedMesh = renderer.sharedMesh = shared;
+		filtered.AddComponent<InvertNormals>();
+		skinned.AddComponent<InvertNormals>();
+		foreach (Mesh inverted in new[] { filter.sharedMesh, renderer.sharedMesh }) {
+			Assert.Equal(new[] { 0, 2, 1 }, inverted.triangles);
+			Assert.Equal(new[] { -Vector3.up }, inverted.normals);
+		}
+		Assert.Equal(new[] { 0, 1, 2 }, shared.triangles);
+		Assert.Equal(new[] { Vector3.up }, shared.normals);
+	}
+
+	[Fact]
+	public void LayersAreLookedUp() {
+		Assert.Equal(0, Layers.DefaultLayer);
+		Assert.Equal(5, Layers.UILayer);
+	}
+}
