@@ -1,9 +1,8 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 public class GameController : MonoBehaviour {
 
-	Dictionary<PickupType, int> pickupCounts = new Dictionary<PickupType, int>();
+	int[] pickupCounts = new int[System.Enum.GetValues(typeof(PickupType)).Length];
 
 	static GameController instance;
 	public static GameController Instance {
@@ -26,17 +25,13 @@ public class GameController : MonoBehaviour {
 	}
 
 	public void PickupHit(PickupType pickupType) {
-		int count;
-		pickupCounts.TryGetValue(pickupType, out count);
-		pickupCounts[pickupType] = count + 1;
+		pickupCounts[(int)pickupType]++;
 	}
 
 	public void Finished() {
 		string log = "Finished:";
 		foreach(PickupType pickupType in System.Enum.GetValues(typeof(PickupType))) {
-			int count;
-			pickupCounts.TryGetValue(pickupType, out count);
-			log += " " + pickupType + "=" + count;
+			log += " " + pickupType + "=" + pickupCounts[(int)pickupType];
 		}
 		Debug.Log(log);
 		Time.timeScale = 0;

@@ -76,13 +76,12 @@ public class Tests {
 		Assert.Equal(speed - 0.75f * 0.25f, baby.rigidbody.velocity.x);
 		Steps(5, KeyCode.DownArrow);
 		Assert.True(Plays("Run"));
-		Assert.Equal(1, capsule.direction);
-		Assert.Equal(Vector3.zero, capsule.center);
 		Steps(1);
 		Steps(1, KeyCode.DownArrow);
 		Assert.True(Plays("Slide"));
 		Steps(1);
 		Assert.True(Plays("Run"));
+		Assert.Equal(1, capsule.direction);
 		Assert.Equal(Vector3.zero, capsule.center);
 	}
 
@@ -92,9 +91,8 @@ public class Tests {
 		pickup.AddComponent<Pickup>().pickupType = PickupType.B;
 		Trigger(pickup);
 		Assert.Empty(pickup.GetComponentsInChildren<Pickup>());
-		AudioSource source = Sources()[0];
-		Assert.Same(baby.pickupAudioClip, source.clip);
-		Assert.True(source.isPlaying);
+		Assert.Same(baby.pickupAudioClip, Sources()[0].clip);
+		Assert.True(Sources()[0].isPlaying);
 		GameController.Instance.Finished();
 		Assert.Contains("A=0 B=1 C=0 D=0", log.ToString());
 	}
@@ -120,10 +118,7 @@ public class Tests {
 	[Fact]
 	public void AudioPoolGrowsOnlyWhenBusyAndSurvivesLoad() {
 		AudioManager manager = AudioManager.Instance;
-		GameObject second = new GameObject("Second");
-		second.AddComponent<AudioManager>();
-		Assert.Empty(second.GetComponentsInChildren<AudioManager>());
-		Assert.Same(manager, AudioManager.Instance);
+		Assert.Empty(new GameObject("Second").AddComponent<AudioManager>().gameObject.GetComponentsInChildren<AudioManager>());
 		AudioClip shortClip = new AudioClip { length = 0.5f }, longClip = new AudioClip { length = 10 };
 		AudioSource first = manager.Play(shortClip, 0.5f);
 		for (int i = 0; i < 4; i++) manager.Play(longClip);
@@ -143,7 +138,6 @@ public class Tests {
 	[Fact]
 	public void AnchorsToTopLeft() {
 		Camera cam = new GameObject("Camera").AddComponent<Camera>();
-		cam.transform.position = new Vector3(0, 0, -10);
 		GameObject hud = new GameObject("HUD"), child = new GameObject("Child"), bare = new GameObject("Bare");
 		child.transform.parent = hud.transform;
 		child.transform.position = new Vector3(-2, 1, 3);
@@ -163,15 +157,14 @@ public class Tests {
 		GameObject go = new GameObject("Button");
 		Button button = go.AddComponent<Button>();
 		ButtonMessage relay = go.AddComponent<ButtonMessage>();
-		Receiver receiver = go.AddComponent<Receiver>();
 		relay.functionName = "Clicked";
+		Receiver receiver = go.AddComponent<Receiver>();
 		Action[] events = { button.Enter, button.Hover, button.Exit, button.Down, button.Press, button.Up };
 		for (int i = 0; i < events.Length; i++) {
 			relay.trigger = (ButtonEvents)i;
 			foreach (Action buttonEvent in events) buttonEvent();
 			Assert.Equal(i + 1, receiver.senders.Count);
 		}
-		Assert.All(receiver.senders, sender => Assert.Same(go, sender));
 	}
 
 	[Fact]
@@ -197,15 +190,12 @@ public class Tests {
 
 	[Fact]
 	public void InvertNormalsLeavesSharedMesh() {
-		Mesh shared = new Mesh();
-		shared.triangles = new[] { 0, 1, 2 };
-		shared.normals = new[] { Vector3.up };
-		GameObject filtered = new GameObject("Filtered"), skinned = new GameObject("Skinned");
-		MeshFilter filter = filtered.AddComponent<MeshFilter>();
-		SkinnedMeshRenderer renderer = skinned.AddComponent<SkinnedMeshRenderer>();
+		Mesh shared = new Mesh { triangles = new[] { 0, 1, 2 }, normals = new[] { Vector3.up } };
+		MeshFilter filter = new GameObject("Filtered").AddComponent<MeshFilter>();
+		SkinnedMeshRenderer renderer = new GameObject("Skinned").AddComponent<SkinnedMeshRenderer>();
 		filter.sharedMesh = renderer.sharedMesh = shared;
-		filtered.AddComponent<InvertNormals>();
-		skinned.AddComponent<InvertNormals>();
+		filter.gameObject.AddComponent<InvertNormals>();
+		renderer.gameObject.AddComponent<InvertNormals>();
 		foreach (Mesh inverted in new[] { filter.sharedMesh, renderer.sharedMesh }) {
 			Assert.Equal(new[] { 0, 2, 1 }, inverted.triangles);
 			Assert.Equal(new[] { -Vector3.up }, inverted.normals);

@@ -1,5 +1,4 @@
-// A plain stand-in for the Unity engine: only the members the game's scripts call, plus Engine, the host's
-// player loop. No renderer, no collision detection, no sound output.
+// A plain stand-in for the Unity engine: the members the game's scripts call, and Engine, the host's player loop.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -29,7 +28,7 @@ namespace UnityEngine {
 		public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
 	}
 
-	public struct Vector2 { public float x, y; }
+	public struct Vector2 { }
 	public struct Matrix4x4 { }
 	public struct BoneWeight { }
 
@@ -59,9 +58,7 @@ namespace UnityEngine {
 	}
 
 	public static class Time {
-		public static float time { get; internal set; }
-		public static float deltaTime { get; internal set; }
-		public static float timeScale = 1;
+		public static float time, deltaTime, timeScale = 1;
 	}
 
 	public static class Input {
@@ -128,7 +125,6 @@ namespace UnityEngine {
 		internal bool awoken;
 		public GameObject gameObject { get; internal set; }
 		public Transform transform => gameObject.transform;
-		public string tag => gameObject.tag;
 		public Collider collider => GetComponent<Collider>();
 		public Rigidbody rigidbody => GetComponent<Rigidbody>();
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
@@ -139,7 +135,7 @@ namespace UnityEngine {
 	}
 
 	public class MonoBehaviour : Behaviour {
-		public void StartCoroutine(IEnumerator routine) { Engine.Run(this, routine); }
+		public void StartCoroutine(IEnumerator routine) { Engine.Run(routine); }
 	}
 
 	public class Transform : Component {
@@ -150,7 +146,6 @@ namespace UnityEngine {
 			set => localPosition = parentTransform == null ? value : value - parentTransform.position;
 		}
 		public Transform parent {
-			get => parentTransform;
 			set { Vector3 world = position; parentTransform = value; position = world; }
 		}
 		public void Rotate(Vector3 eulers) { eulerAngles += eulers; }
@@ -241,7 +236,7 @@ namespace UnityEngine {
 	public class Rigidbody : Component {
 		Vector3 force;
 		public Vector3 velocity;
-		// With a mass of 1, a force and an acceleration change the velocity alike.
+		// With a mass of 1, force and acceleration act alike.
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { this.force += force; }
 		internal void Move() {
 			velocity += (force + new Vector3(0, -9.81f, 0)) * Time.deltaTime;
@@ -250,12 +245,10 @@ namespace UnityEngine {
 		}
 	}
 
-	/// <summary>
-	/// The host's side: what Unity's player loop does for a scene. Contacts come from the caller through SendMessage.
-	/// </summary>
+	// The host's side: Unity's player loop. Contacts come from the caller by SendMessage.
 	public static class Engine {
 		internal static List<GameObject> scene = new();
-		static List<(MonoBehaviour owner, IEnumerator routine, float at)> coroutines = new();
+		static List<(IEnumerator routine, float at)> coroutines = new();
 
 		public static void Step(float seconds, params KeyCode[] held) {
 			Input.last = Input.held;
@@ -271,7 +264,7 @@ namespace UnityEngine {
 			foreach (var c in waiting) {
 				if (c.at > Time.time) continue;
 				coroutines.Remove(c);
-				if (scene.Contains(c.owner.gameObject)) Run(c.owner, c.routine);
+				Run(c.routine);
 			}
 		}
 
@@ -295,8 +288,8 @@ namespace UnityEngine {
 			}
 		}
 
-		internal static void Run(MonoBehaviour owner, IEnumerator routine) {
-			if (routine.MoveNext()) coroutines.Add((owner, routine, Time.time + ((routine.Current as WaitForSeconds)?.seconds ?? 0)));
+		internal static void Run(IEnumerator routine) {
+			if (routine.MoveNext()) coroutines.Add((routine, Time.time + ((routine.Current as WaitForSeconds)?.seconds ?? 0)));
 		}
 
 		internal static void Awake(Component c) {
@@ -306,12 +299,8 @@ namespace UnityEngine {
 		}
 
 		internal static void Call(Component target, string methodName, object value) {
-			foreach (MethodInfo m in target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) {
-				ParameterInfo[] p = m.GetParameters();
-				if (m.Name != methodName || p.Length > 1 || p.Length == 1 && !(value == null ? !p[0].ParameterType.IsValueType : p[0].ParameterType.IsInstanceOfType(value))) continue;
-				m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, p.Length == 0 ? null : new[] { value }, null);
-				return;
-			}
+			MethodInfo method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length < 2);
+			method?.Invoke(target, method.GetParameters().Length == 0 ? null : new[] { value });
 		}
 	}
 }
