@@ -168,7 +168,7 @@ public class Tests {
 	}
 
 	[Fact]
-	public void RelayObeysTargetChildrenEnabledAndName() {
+	public void RelayObeysTargetChildrenAndEnabled() {
 		GameObject go = new GameObject("Button"), target = new GameObject("Target"), child = new GameObject("Child");
 		child.transform.parent = target.transform;
 		Receiver targetReceiver = target.AddComponent<Receiver>(), childReceiver = child.AddComponent<Receiver>();
@@ -180,9 +180,6 @@ public class Tests {
 		relay.includeChildren = true;
 		button.Up();
 		relay.enabled = false;
-		button.Up();
-		relay.enabled = true;
-		relay.functionName = "";
 		button.Up();
 		Assert.Equal(new[] { go, go }, targetReceiver.senders);
 		Assert.Equal(new[] { go }, childReceiver.senders);

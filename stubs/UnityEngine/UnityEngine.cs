@@ -299,7 +299,7 @@ namespace UnityEngine {
 		}
 
 		internal static void Call(Component target, string methodName, object value) {
-			MethodInfo method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length < 2);
+			MethodInfo method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length < 2 && m.GetParameters().All(p => p.ParameterType.IsInstanceOfType(value)));
 			method?.Invoke(target, method.GetParameters().Length == 0 ? null : new[] { value });
 		}
 	}
