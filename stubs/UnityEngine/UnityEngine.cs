@@ -84,10 +84,9 @@ namespace UnityEngine {
 	public class Object {
 		public string name;
 		public static void Destroy(Object obj) {
-			Transform root = ((GameObject)obj).transform;
-			foreach (GameObject go in Engine.scene.Where(g => g.transform.IsChildOf(root)).ToArray()) {
-				go.SendMessage("OnDestroy", null, SendMessageOptions.DontRequireReceiver);
-				Engine.scene.Remove(go);
+			foreach (Transform t in ((GameObject)obj).GetComponentsInChildren<Transform>()) {
+				t.gameObject.SendMessage("OnDestroy", null, SendMessageOptions.DontRequireReceiver);
+				Engine.scene.Remove(t.gameObject);
 			}
 		}
 		public static void DontDestroyOnLoad(Object target) { ((GameObject)target).kept = true; }
