@@ -44,7 +44,8 @@ public class Baby : MonoBehaviour {
 				EnterSliding();
 			}
 
-		} else if (Input.GetKeyUp(KeyCode.DownArrow)) {
+		}
+		if (Input.GetKeyUp(KeyCode.DownArrow)) {
 			if(sliding) {
 				ExitSliding();
 			}

@@ -83,6 +83,10 @@ public class Tests {
 		Assert.True(Plays("Run"));
 		Assert.Equal(1, capsule.direction);
 		Assert.Equal(Vector3.zero, capsule.center);
+		Steps(1, KeyCode.DownArrow);
+		Steps(1, KeyCode.UpArrow);
+		Steps(1, KeyCode.DownArrow);
+		Assert.True(Plays("Slide"));
 	}
 
 	[Fact]
