@@ -72,7 +72,7 @@ public class Baby : MonoBehaviour {
 		sliding = true;
 		slidingExit = false;
 
-		// Lays the capsule along x and lowers its centre by the length of the straight part, e.g.
+		// Lays the capsule along x and lowers its centre by half the length of the straight part, e.g.
 		// height 2 and radius 0.5 lowers it by 0.5.
 		capsuleCollider.direction = 0;
 		Vector3 center = capsuleCollider.center;
